@@ -1,4 +1,4 @@
-using MoreSlugcats.LightningMachine;
+using static MoreSlugcats.LightningMachine;
 using MonoMod.Cil;
 using On;
 using RWCustom;
@@ -63,6 +63,7 @@ namespace SpearThrowAndBlink
                     On.Player.GraspsCanBeCrafted += Player_GraspsCanBeCrafted;
                     On.Player.CraftingResults += Player_CraftingResults;
                     On.Player.SpitUpCraftedObject += Player_SpitUpCraftedObject;
+                    On.Player.CanIPickThisUp += Player_CanIPickThisUp;
                 }
 
                 /// <summary>

@@ -4,7 +4,6 @@ using System.Security.Permissions;
 using UnityEngine;
 using 发光胸毛猫.code;
 using 扔矛瞬移;
-using ZuiYiZuiFeiLeiMa.发光猫.瞬移猫;
 namespace 扔矛瞬移
 {
     static partial class 瞬移技能相关syjnxg
@@ -19,10 +18,58 @@ namespace 扔矛瞬移
             On.Player.UpdateAnimation += Player_UpdateAnimation;
             On.Player.Update += Player_Update;
             On.Player.ThrownSpear += Player_ThrownSpear;
+            On.Player.Jump += Player_Jump;
      
             On.Player.Update += 标记矛的特效;
         }
 
+
+        public static void Player_Update(On.Player.orig_Update orig, Player self, bool eu)
+        {
+            orig.Invoke(self, eu);
+            if (!Plugin.飞雷神.TryGetValue(self, out WarpSpearUser user)) return;
+            user.Update();
+
+            if (!Plugin.菜单.瞬移技能开关.Value) return;
+            if (Plugin.菜单.负担系统.Value && user.WarpBear >= WarpSpearUser.sycssx瞬移次数上限) return;
+            if (!满足能力发动条件(user.spear, self)) return;
+
+            Vector2 起点 = self.mainBodyChunk.pos;
+            foreach (BodyChunk chunk in self.bodyChunks)
+            {
+                chunk.pos = user.spear.firstChunk.pos;
+                chunk.lastPos = user.spear.firstChunk.pos;
+            }
+            self.room.AddObject(new 裂缝2(起点, self.mainBodyChunk.pos, 1f, 60));
+            if (Plugin.菜单.星星.Value)
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    特效.星星.彩色星星(self.room, self.mainBodyChunk.pos);
+                }
+            }
+        }
+
+        public static void Player_UpdateAnimation(On.Player.orig_UpdateAnimation orig, Player self)
+        {
+            orig.Invoke(self);
+            if (Plugin.飞雷神.TryGetValue(self, out WarpSpearUser user) && user.WarpCD > 0)
+            {
+                self.animation = Player.AnimationIndex.Flip;
+            }
+        }
+
+        static void 标记矛的特效(On.Player.orig_Update orig, Player self, bool eu)
+        {
+            orig.Invoke(self, eu);
+            if (!Plugin.菜单.瞬移矛明显提示.Value || !Plugin.飞雷神.TryGetValue(self, out WarpSpearUser user)) return;
+            if (user.spear == null || user.spear.room != self.room || user.WarpCD > 0) return;
+            for (int i = 0; i < self.grasps.Length; i++)
+            {
+                if (self.grasps[i] != null && self.grasps[i].grabbed == user.spear) return;
+            }
+            self.room.AddObject(new 矛标记特效(user.spear.firstChunk.pos, self.mainBodyChunk.pos, 1f, 50) { 标记颜色 = WarpSpearUser.GetMarkColor(self) });
+        }
 
         static void 扎中生物改变状态时取消标记(On.Weapon.orig_ChangeMode orig, Weapon self, Weapon.Mode newMode)
         {

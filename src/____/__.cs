@@ -3,7 +3,7 @@ using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-namespace 扔矛瞬移
+namespace 发光胸毛猫.胸毛
 {
     public static class 胸毛
     {

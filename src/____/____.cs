@@ -16,6 +16,17 @@ namespace 移动相关
             On.Player.Update += 改变胸毛颜色;
             On.Player.Collide += 碰撞;
         }
+        private static void 改变胸毛颜色(On.Player.orig_Update orig, Player self, bool eu)
+        {
+            orig.Invoke(self, eu);
+
+            if (!扔矛瞬移.Plugin.飞雷神.TryGetValue(self, out 扔矛瞬移.WarpSpearUser user)) return;
+
+            胸毛资料 data = user.玩家胸毛信息;
+            data.正常胸毛颜色 = 扔矛瞬移.WarpSpearUser.GetMarkColor(self);
+            bool 可以瞬移 = user.WarpCD == 0 && (!扔矛瞬移.Plugin.菜单.负担系统.Value || user.WarpBear < 扔矛瞬移.WarpSpearUser.sycssx瞬移次数上限);
+            data.变换颜色 = 可以瞬移 ? data.正常胸毛颜色 : self.room.game.cameras[0].currentPalette.blackColor;
+        }
         /// <summary>
         /// After normal collision handling, a character with the feature and the movement option on
         /// is forced into a flip on any contact while a jump is buffered or still boosting.

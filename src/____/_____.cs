@@ -102,6 +102,10 @@ namespace 扔矛瞬移
         }
         public int WarpCD = 0;
         public int WarpBear = 0;
+        public static Color GetMarkColor(Player player)
+        {
+            return 移动相关.移动相关.CrustColor.GetColor(player.graphicsModule as PlayerGraphics) ?? player.ShortCutColor();
+        }
     }
     /// <summary>
     /// 猫外貌
