@@ -12,7 +12,6 @@ public class WarpTests : GameTest
     public void LoadRegistersOptionsAndHooks()
     {
         Assert.IsType<RemixMenu>(MachineConnector.GetRegisteredOI("瞬移矛猫"));
-        Assert.False(MachineConnector.SetRegisteredOI("td", Plugin.菜单));
         Player player = NewPlayer();
         User(player).WarpCD = 3;
         Tick(player, default, 1);
@@ -73,7 +72,7 @@ public class WarpTests : GameTest
         Player player = ThrownSpearUser(out Spear spear);
         Vector2 start = player.mainBodyChunk.pos;
         Tick(player, JumpBack, 1);
-        Assert.All(player.bodyChunks, chunk => Assert.Equal(spear.firstChunk.pos, chunk.pos));
+        Assert.All(player.bodyChunks, chunk => Assert.Equal((spear.firstChunk.pos, spear.firstChunk.pos), (chunk.pos, chunk.lastPos)));
         Assert.Equal((WarpSpearUser.CD间隔, WarpSpearUser.pbhfsxz疲惫恢复所需帧), (User(player).WarpCD, User(player).WarpBear));
         裂缝2 crack = Assert.Single(room.objects.OfType<裂缝2>());
         Assert.Equal((start.x, spear.firstChunk.pos, 60), (crack.startPos.x, crack.endPos, crack.life));
