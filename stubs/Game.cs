@@ -289,11 +289,10 @@ public class AbstractCreature : AbstractPhysicalObject
 
 public class BodyChunk
 {
-    public PhysicalObject owner;
     public Vector2 pos, lastPos, vel;
     public Vector2 Rotation = Vector2.up;
     public bool hitTerrain;
-    public BodyChunk(PhysicalObject owner, Vector2 pos) => (this.owner, this.pos, lastPos) = (owner, pos, pos);
+    public BodyChunk(Vector2 pos) => (this.pos, lastPos) = (pos, pos);
 }
 
 public class PhysicalObject : UpdatableAndDeletable
@@ -310,7 +309,7 @@ public class PhysicalObject : UpdatableAndDeletable
         this.abstractPhysicalObject = abstractPhysicalObject;
         abstractPhysicalObject.realizedObject = this;
         bodyChunks = new BodyChunk[chunks];
-        for (int i = 0; i < chunks; i++) bodyChunks[i] = new BodyChunk(this, abstractPhysicalObject.pos);
+        for (int i = 0; i < chunks; i++) bodyChunks[i] = new BodyChunk(abstractPhysicalObject.pos);
     }
 
     // Falls under gravity; a chunk that would enter a solid tile stays where it was and stops.

@@ -32,14 +32,9 @@ namespace Menu.Remix.MixedUI
 
     public class OpTab
     {
-        public OptionInterface owner;
         public string name;
         public readonly List<UIelement> items = new();
-        public OpTab(OptionInterface owner, string name = "")
-        {
-            this.owner = owner;
-            this.name = name;
-        }
+        public OpTab(OptionInterface owner, string name = "") => this.name = name;
         public void AddItems(params UIelement[] elements) => items.AddRange(elements);
     }
 
