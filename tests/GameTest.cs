@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using SlugBase;
 using UnityEngine;
 using Xunit;
@@ -74,6 +75,8 @@ public abstract class GameTest
             room.Update();
         }
     }
+
+    protected FSprite[] Sprites(IDrawable drawable) => room.game.cameras[0].spriteLeasers.Single(l => l.drawableObject == drawable).sprites;
 
     protected static WarpSpearUser User(Player player) => Plugin.飞雷神.TryGetValue(player, out WarpSpearUser user) ? user : null;
 }

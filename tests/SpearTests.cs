@@ -120,7 +120,7 @@ public class SpearTests : GameTest
         foreach ((CosmeticSprite effect, int sprites, int vertices, int updates) in effects)
         {
             if (effect.room == null) room.AddObject(effect);
-            FSprite[] leased = room.game.cameras[0].spriteLeasers.Single(l => l.drawableObject == effect).sprites;
+            FSprite[] leased = Sprites(effect);
             Assert.Equal(sprites, leased.Length);
             Assert.All(leased, sprite => Assert.Equal(vertices, ((TriangleMesh)sprite).vertices.Length));
             int count = 0;
@@ -134,6 +134,6 @@ public class SpearTests : GameTest
         特效.星星.彩色星星(room, a);
         特效.星星 star = room.objects.OfType<特效.星星>().Last();
         Assert.InRange(star.pointed, 2, 5);
-        Assert.Equal(star.pointed * 2 + 2, ((TriangleMesh)room.game.cameras[0].spriteLeasers.Last().sprites[0]).vertices.Length);
+        Assert.Equal(star.pointed * 2 + 2, ((TriangleMesh)Sprites(star)[0]).vertices.Length);
     }
 }

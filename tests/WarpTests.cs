@@ -169,10 +169,10 @@ public class WarpTests : GameTest
     public void ChestMarkSitsBehindSpriteNineAndDimsDuringCooldown()
     {
         Player player = ThrownSpearUser(out _);
-        RoomCamera.SpriteLeaser leaser = room.game.cameras[0].spriteLeasers.Single(l => l.drawableObject == player.graphicsModule);
-        TriangleMesh chest = Assert.IsType<TriangleMesh>(leaser.sprites[12]);
+        FSprite[] sprites = Sprites(player.graphicsModule);
+        TriangleMesh chest = Assert.IsType<TriangleMesh>(sprites[12]);
         Assert.Equal(15, chest.vertices.Length);
-        Assert.Equal(chest.container.children.IndexOf(leaser.sprites[9]) - 1, chest.container.children.IndexOf(chest));
+        Assert.Equal(chest.container.children.IndexOf(sprites[9]) - 1, chest.container.children.IndexOf(chest));
         Tick(player, default, 20);
         Assert.Equal(Mark.b, chest.color.b, 2);
         Tick(player, JumpBack, 1);
@@ -189,7 +189,7 @@ public class WarpTests : GameTest
         Assert.Equal("HeadA0", Head(plain).element.name);
     }
 
-    FSprite Head(Player player) => room.game.cameras[0].spriteLeasers.Single(l => l.drawableObject == player.graphicsModule).sprites[3];
+    FSprite Head(Player player) => Sprites(player.graphicsModule)[3];
 
     [Fact]
     public void MovementSystemTurnsJumpsIntoFlips()
