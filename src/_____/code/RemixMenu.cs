@@ -58,7 +58,7 @@ namespace 发光胸毛猫.code
                 damageSlider,
                 new OpLabel(UI.W_H - UI.A, UI.W_Z - UI.A * 6, "[tiny spot/星星]", false),
                 new OpCheckBox(星星, UI.A_H - UI.A * 2, UI.A_Z - UI.A * 6),
-                new OpLabel(UI.W_H - UI.A, UI.W_Z - UI.A * 7, "[tiny spot/全猫通用]", false),
+                new OpLabel(UI.W_H - UI.A, UI.W_Z - UI.A * 7, "[Warp skill for all cats/全猫通用]", false),
                 new OpCheckBox(全猫通用, UI.A_H - UI.A * 2, UI.A_Z - UI.A * 7),
             };
             tab.AddItems(elements);
