@@ -28,7 +28,7 @@ namespace 扔矛瞬移
         public static ConditionalWeakTable<Player, WarpSpearUser> 飞雷神 = new();
         public void OnEnable()
         {
-            瞬移技能相关syjnxg.Teleportinghook();
+            瞬移技能相关.Teleportinghook();
             移动相关.移动相关.Hook();
             发光胸毛猫.code.另外计算的生命.Hook();
             猫形象.Hook();
@@ -87,8 +87,8 @@ namespace 扔矛瞬移
         /// Derived values depend on declaration order: 5 + 20 = 25 frames, and (25 - 5) × 3 = 60.
         /// </summary>
         public static int CD间隔 = 5;
-        public static int pbhfsxz疲惫恢复所需帧 = CD间隔 + 20;
-        public static int sycssx瞬移次数上限 = (pbhfsxz疲惫恢复所需帧 - CD间隔) * 3;
+        public static int 疲惫恢复所需帧 = CD间隔 + 20;
+        public static int 瞬移次数上限 = (疲惫恢复所需帧 - CD间隔) * 3;
         /// <summary>
         /// Both counters count down to 0 and never go below it. This must be called once per tick
         /// for the timings to hold.

@@ -6,7 +6,7 @@ using 发光胸毛猫.code;
 using 扔矛瞬移;
 namespace 扔矛瞬移
 {
-    static partial class 瞬移技能相关syjnxg
+    static partial class 瞬移技能相关
     {
         /// <summary>
         /// Player_Update, Player_UpdateAnimation and 标记矛的特效 are hooked here; 标记矛的特效 is a second
@@ -31,7 +31,7 @@ namespace 扔矛瞬移
             user.Update();
 
             if (!Plugin.菜单.瞬移技能开关.Value) return;
-            if (Plugin.菜单.负担系统.Value && user.WarpBear >= WarpSpearUser.sycssx瞬移次数上限) return;
+            if (Plugin.菜单.负担系统.Value && user.WarpBear >= WarpSpearUser.瞬移次数上限) return;
             if (!满足能力发动条件(user.spear, self)) return;
 
             Vector2 起点 = self.mainBodyChunk.pos;
@@ -116,7 +116,7 @@ namespace 扔矛瞬移
 
                 if (Plugin.菜单.负担系统.Value)
                 {
-                    ExPlayer.BlinkData(self).WarpBear += WarpSpearUser.pbhfsxz疲惫恢复所需帧;
+                    ExPlayer.BlinkData(self).WarpBear += WarpSpearUser.疲惫恢复所需帧;
                 }
                 return true;
             }
