@@ -59,7 +59,7 @@ void Play(string step, Player.InputPackage input, int ticks)
         room.Update();
     }
     WarpSpearUser user = Plugin.飞雷神.TryGetValue(player, out WarpSpearUser found) ? found : null;
-    Console.WriteLine($"{step,-6} player at {At(player.mainBodyChunk.pos)}, spear at {At(spear.firstChunk.pos)} ({spear.mode}), WarpCD {user.WarpCD}, WarpBear {user.WarpBear}");
+    Console.WriteLine($"{step,-6} player at {At(player.mainBodyChunk.pos)}, spear at {At(spear.firstChunk.pos)} ({spear.mode}), WarpCD {user.WarpCD}, WarpBurden {user.WarpBurden}");
 }
 
 static string At(Vector2 pos) => $"({pos.x:F0}, {pos.y:F0})";

@@ -73,7 +73,7 @@ public class WarpTests : GameTest
         Vector2 start = player.mainBodyChunk.pos;
         Tick(player, JumpBack, 1);
         Assert.All(player.bodyChunks, chunk => Assert.Equal((spear.firstChunk.pos, spear.firstChunk.pos), (chunk.pos, chunk.lastPos)));
-        Assert.Equal((WarpSpearUser.CD间隔, WarpSpearUser.疲惫恢复所需帧), (User(player).WarpCD, User(player).WarpBear));
+        Assert.Equal((WarpSpearUser.CD间隔, WarpSpearUser.疲惫恢复所需帧), (User(player).WarpCD, User(player).WarpBurden));
         裂缝2 crack = Assert.Single(room.objects.OfType<裂缝2>());
         Assert.Equal((start.x, spear.firstChunk.pos, 60), (crack.startPos.x, crack.endPos, crack.life));
         Assert.Empty(room.objects.OfType<特效.星星>());
@@ -86,9 +86,9 @@ public class WarpTests : GameTest
         Tick(player, Press, 1);
         Assert.Equal(0, User(player).WarpCD);
         player = ThrownSpearUser(out _);
-        User(player).WarpBear = WarpSpearUser.瞬移次数上限 + 1;
+        User(player).WarpBurden = WarpSpearUser.瞬移次数上限 + 1;
         Tick(player, JumpBack, 1);
-        Assert.Equal((0, WarpSpearUser.瞬移次数上限), (User(player).WarpCD, User(player).WarpBear));
+        Assert.Equal((0, WarpSpearUser.瞬移次数上限), (User(player).WarpCD, User(player).WarpBurden));
         player = ThrownSpearUser(out Spear spear);
         player.Grab(spear, 0);
         Tick(player, JumpBack, 1);
@@ -106,7 +106,7 @@ public class WarpTests : GameTest
         Tick(player, JumpBack, 1);
         Tick(player, default, 1);
         Tick(player, JumpBack, 1);
-        Assert.Equal((WarpSpearUser.CD间隔 - 2, WarpSpearUser.疲惫恢复所需帧 - 2), (User(player).WarpCD, User(player).WarpBear));
+        Assert.Equal((WarpSpearUser.CD间隔 - 2, WarpSpearUser.疲惫恢复所需帧 - 2), (User(player).WarpCD, User(player).WarpBurden));
         Tick(player, default, 2);
         for (int i = 0; i < 3; i++)
         {

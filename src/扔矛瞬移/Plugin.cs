@@ -97,14 +97,14 @@ namespace 扔矛瞬移
         {
             if (WarpCD > 0)
                 WarpCD--;
-            if (WarpBear > 0)
-                WarpBear--;
+            if (WarpBurden > 0)
+                WarpBurden--;
         }
         public int WarpCD = 0;
-        public int WarpBear = 0;
+        public int WarpBurden = 0;
         public static Color GetMarkColor(Player player)
         {
-            return 移动相关.移动相关.CrustColor.GetColor(player.graphicsModule as PlayerGraphics) ?? player.ShortCutColor();
+            return 移动相关.移动相关.MarkColor.GetColor(player.graphicsModule as PlayerGraphics) ?? player.ShortCutColor();
         }
     }
     /// <summary>

@@ -31,7 +31,7 @@ namespace 扔矛瞬移
             user.Update();
 
             if (!Plugin.菜单.瞬移技能开关.Value) return;
-            if (Plugin.菜单.负担系统.Value && user.WarpBear >= WarpSpearUser.瞬移次数上限) return;
+            if (Plugin.菜单.负担系统.Value && user.WarpBurden >= WarpSpearUser.瞬移次数上限) return;
             if (!满足能力发动条件(user.spear, self)) return;
 
             Vector2 起点 = self.mainBodyChunk.pos;
@@ -116,7 +116,7 @@ namespace 扔矛瞬移
 
                 if (Plugin.菜单.负担系统.Value)
                 {
-                    ExPlayer.BlinkData(self).WarpBear += WarpSpearUser.疲惫恢复所需帧;
+                    ExPlayer.BlinkData(self).WarpBurden += WarpSpearUser.疲惫恢复所需帧;
                 }
                 return true;
             }

@@ -7,7 +7,7 @@ namespace 移动相关
     public partial class 移动相关
     {
 
-        public static readonly PlayerColor CrustColor = new PlayerColor("Mark");
+        public static readonly PlayerColor MarkColor = new PlayerColor("Mark");
 
 
         public static void Hook()
@@ -24,7 +24,7 @@ namespace 移动相关
 
             胸毛资料 data = user.玩家胸毛信息;
             data.正常胸毛颜色 = 扔矛瞬移.WarpSpearUser.GetMarkColor(self);
-            bool 可以瞬移 = user.WarpCD == 0 && (!扔矛瞬移.Plugin.菜单.负担系统.Value || user.WarpBear < 扔矛瞬移.WarpSpearUser.瞬移次数上限);
+            bool 可以瞬移 = user.WarpCD == 0 && (!扔矛瞬移.Plugin.菜单.负担系统.Value || user.WarpBurden < 扔矛瞬移.WarpSpearUser.瞬移次数上限);
             data.变换颜色 = 可以瞬移 ? data.正常胸毛颜色 : self.room.game.cameras[0].currentPalette.blackColor;
         }
         /// <summary>
