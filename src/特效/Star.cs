@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace 特效
@@ -62,32 +61,25 @@ namespace 特效
 
             TriangleMesh triangleMesh = sLeaser.sprites[0] as TriangleMesh;
 
-            Vector2 vector = Vector2.Lerp(lastPos, pos, timeStacker);
+            Vector2 drawPos = Vector2.Lerp(lastPos, pos, timeStacker);
 
-            Vector2 vector2 = rotation;
-
-
-
-            Vector2 vector3 = -RWCustom.Custom.PerpendicularVector(vector2);
-
-            float num;
+            float radius;
             // Rim vertex i sits at i*180/pointed degrees. With 4 points, vertex 9 lands at 405°,
             // the same place as vertex 1, which closes the fan. Even vertices take the inner
             // radius and odd ones the outer tips.
             for (int i = 0; i < pointed * 2 + 2; i++)
             {
-                float num2 = i * (360f / pointed) / 2;
-                Vector2 vector5 = RWCustom.Custom.rotateVectorDeg(rotation, num2);
-                if (i % 2 == 0) num = size / 2.5f;
-                else num = size;
+                float angle = i * (360f / pointed) / 2;
+                Vector2 direction = RWCustom.Custom.rotateVectorDeg(rotation, angle);
+                if (i % 2 == 0) radius = size / 2.5f;
+                else radius = size;
                 // The star draws at 0.6 scale while this sum is above 5, else at 0.3. A long life
                 // keeps it at 0.6, so the flicker only shows in the last few frames.
-                num *= (Mathf.Sin(life / flashSpeed) * flashRang + flashRang + life) > 5f ? 0.6f : 0.3f;
-                Vector2 vector4 = vector + vector5 * num - camPos;
-                triangleMesh.MoveVertice(i, vector4);
+                radius *= (Mathf.Sin(life / flashSpeed) * flashRang + flashRang + life) > 5f ? 0.6f : 0.3f;
+                triangleMesh.MoveVertice(i, drawPos + direction * radius - camPos);
             }
             // Vertex 0 was placed on the rim by the loop and is moved to the centre here.
-            triangleMesh.MoveVertice(0, vector - camPos);
+            triangleMesh.MoveVertice(0, drawPos - camPos);
         }
         public override void Update(bool eu)
         {
