@@ -1,7 +1,5 @@
 using RWCustom;
-using System;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 namespace 扔矛瞬移
 {
@@ -52,12 +50,10 @@ namespace 扔矛瞬移
         public override void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
         {
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
-            Vector2 posizione = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 normal = Custom.PerpendicularVector(posizione).normalized;
-            float multiplier = 0;
-            multiplier = Vector2.Distance(startPos, endPos);
+            Vector2 direction = Custom.DirVec(startPos, endPos).normalized;
+            Vector2 normal = Custom.PerpendicularVector(direction).normalized;
+            float multiplier = Vector2.Distance(startPos, endPos);
             multiplier *= 0.02f;
-            posizione *= 1f;
             normal *= 6f;
             for (int i = 0; i <4; i++)
             {
@@ -65,26 +61,26 @@ namespace 扔矛瞬移
 
                 // startPos and endPos are world coordinates; subtracting camPos gives screen
                 // space. Only sprite 1 sits at endPos; sprites 0, 2 and 3 all draw at startPos.
-                Vector2 F = startPos - camPos;
-                if (i == 1) F = endPos - camPos;
+                Vector2 pos = startPos - camPos;
+                if (i == 1) pos = endPos - camPos;
 
-                // Half-width in pixels is onde times 6 because normal was scaled by 6. Example:
-                // life 60 with ends 100 apart gives onde 30 + 2 = 32, a half-width of 192, which
+                // The half-width in pixels is 6 × width, because normal was scaled by 6. Example:
+                // life 60 with ends 100 apart gives width 30 + 2 = 32, a half-width of 192, which
                 // then shrinks by 6 per update.
-                float onde = life - 30 + multiplier;
+                float width = life - 30 + multiplier;
                 mesh.SetElementByName("pixel");
                 //尖端左右两端距离更远，而后右右两端更近以形成掩盖，模拟锐度
-                mesh.MoveVertice(0, F + posizione * 2f );
-                // First quad is short and wide: ±2 along the line, ±6·onde across it.
-                mesh.MoveVertice(1, F - normal * onde );
-                mesh.MoveVertice(2, F + normal * onde );
-                mesh.MoveVertice(3, F - posizione * 2f);
+                mesh.MoveVertice(0, pos + direction * 2f );
+                // First quad is short and wide: ±2 along the line, ±6·width across it.
+                mesh.MoveVertice(1, pos - normal * width );
+                mesh.MoveVertice(2, pos + normal * width );
+                mesh.MoveVertice(3, pos - direction * 2f);
 
-                // Second quad is the first turned a quarter: ±6·onde along the line, ±2 across.
-                mesh.MoveVertice(4, F + posizione * 6f*onde );
-                mesh.MoveVertice(5, F - normal / 6f * 2f);
-                mesh.MoveVertice(6, F + normal / 6f * 2f);
-                mesh.MoveVertice(7, F - posizione * 6f * onde);
+                // Second quad is the first turned a quarter: ±6·width along the line, ±2 across.
+                mesh.MoveVertice(4, pos + direction * 6f*width );
+                mesh.MoveVertice(5, pos - normal / 6f * 2f);
+                mesh.MoveVertice(6, pos + normal / 6f * 2f);
+                mesh.MoveVertice(7, pos - direction * 6f * width);
                 //贴图UV到转换层内
                 FAtlasElement element = mesh.element;
                 mesh.UVvertices[0] = element.uvBottomLeft;
@@ -98,7 +94,7 @@ namespace 扔矛瞬移
             }
         }
         /// <summary>
-        /// Decrement first, then test: life 30 still draws with onde equal to the distance term
+        /// Decrement first, then test: life 30 still draws with width equal to the distance term
         /// alone, and life 29 is destroyed. A starting life below 31 is destroyed on the first
         /// update.
         /// </summary>
@@ -153,36 +149,33 @@ namespace 扔矛瞬移
         public override void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
         {
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
-            Vector2 posizione = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 normal = Custom.PerpendicularVector(posizione).normalized;
-            float multiplier = 0;
-            multiplier = Vector2.Distance(startPos, endPos);
+            Vector2 direction = Custom.DirVec(startPos, endPos).normalized;
+            Vector2 normal = Custom.PerpendicularVector(direction).normalized;
+            float multiplier = Vector2.Distance(startPos, endPos);
             multiplier *= 0.02f;
-            posizione *= 1f;
             normal *= 6f;
             for (int i = 0; i < 4; i++)
             {
                 TriangleMesh mesh = sLeaser.sprites[i] as TriangleMesh;
                 
-                Vector2 F =startPos-camPos;
-                if (i == 1) F = endPos - camPos;
+                Vector2 pos =startPos-camPos;
+                if (i == 1) pos = endPos - camPos;
              
-                // Example: starting life 40 with ends 50 apart gives onde 40 − 30 + 1 = 11,
+                // Example: starting life 40 with ends 50 apart gives width 40 − 30 + 1 = 11,
                 // dropping by 1 per update.
-                float onde=life - 30 + multiplier;
-                float width = onde;
+                float width=life - 30 + multiplier;
                 mesh.SetElementByName("pixel");
 
                 //尖端左右两端距离更远，而后右右两端更近以形成掩盖，模拟锐度
-                mesh.MoveVertice(0, F + posizione * 2f );
-                mesh.MoveVertice(1, F - normal * width);
-                mesh.MoveVertice(2, F + normal * width );
-                mesh.MoveVertice(3, F - posizione * 2);
+                mesh.MoveVertice(0, pos + direction * 2f );
+                mesh.MoveVertice(1, pos - normal * width);
+                mesh.MoveVertice(2, pos + normal * width );
+                mesh.MoveVertice(3, pos - direction * 2);
 
-                mesh.MoveVertice(4, F + posizione * 6f*onde );
-                mesh.MoveVertice(5, F - normal / 6f * 2f);
-                mesh.MoveVertice(6, F + normal / 6f * 2f);
-                mesh.MoveVertice(7, F - posizione * 6f*onde);
+                mesh.MoveVertice(4, pos + direction * 6f*width );
+                mesh.MoveVertice(5, pos - normal / 6f * 2f);
+                mesh.MoveVertice(6, pos + normal / 6f * 2f);
+                mesh.MoveVertice(7, pos - direction * 6f*width);
                 //贴图UV到转换层内
                 FAtlasElement element = mesh.element;
                 mesh.UVvertices[0] = element.uvBottomLeft;
@@ -248,29 +241,27 @@ namespace 扔矛瞬移
         public override void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
         {
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
-            Vector2 posizione = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 normal = Custom.PerpendicularVector(posizione).normalized;
-            posizione *= 1f;
+            Vector2 direction = Custom.DirVec(startPos, endPos).normalized;
+            Vector2 normal = Custom.PerpendicularVector(direction).normalized;
             normal *= 6f;
             for (int i = 0; i < 2; i++)
             {
                 TriangleMesh mesh = sLeaser.sprites[i] as TriangleMesh;
 
-                Vector2 F = startPos - camPos;
-                if (i == 1) F = endPos - camPos;
+                Vector2 pos = startPos - camPos;
+                if (i == 1) pos = endPos - camPos;
 
 
 
                 // Integer maths: a starting life of 45 gives a half-width of 15 × 6 = 90 pixels,
                 // and at life 30 both meshes collapse to a line.
-                int onde = life - 30;
-                int width = onde;
+                int width = life - 30;
                 mesh.SetElementByName("pixel");
                 //尖端左右两端距离更远，而后右右两端更近以形成掩盖，模拟锐度
-                mesh.MoveVertice(0, F + posizione * 2f);
-                mesh.MoveVertice(1, F - normal * width);
-                mesh.MoveVertice(2, F + normal * width);
-                mesh.MoveVertice(3, F - posizione * 2);
+                mesh.MoveVertice(0, pos + direction * 2f);
+                mesh.MoveVertice(1, pos - normal * width);
+                mesh.MoveVertice(2, pos + normal * width);
+                mesh.MoveVertice(3, pos - direction * 2);
 
             
                 //贴图UV到转换层内
