@@ -1,5 +1,4 @@
 using BepInEx;
-using MoreSlugcats;
 using On;
 using UnityEngine;
 using RWCustom;
@@ -195,10 +194,10 @@ namespace 扔矛瞬移
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
 
             Vector2 standVec = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 parallelVec = Custom.PerpendicularVector(standVec).normalized;
+            Vector2 perpendicularVec = Custom.PerpendicularVector(standVec).normalized;
 
             standVec *= 2;
-            parallelVec *= 0.2f;
+            perpendicularVec *= 0.2f;
 
             for (int i = 0; i < 4; i++)
             {
@@ -206,23 +205,22 @@ namespace 扔矛瞬移
 
                 Vector2 pos = startPos - camPos;
                 if (i == 1) pos = endPos - camPos;
-                int x = 50 - life;
 
 
 
                 mesh.SetElementByName("pixel");
                 // The side points are fixed at ±30 units across (0.2 × 150). The tips sit 40 and
                 // 44 units along the line.
-                mesh.MoveVertice(0, pos + parallelVec * 150);
+                mesh.MoveVertice(0, pos + perpendicularVec * 150);
                 mesh.MoveVertice(1, pos + standVec * 20f);
                 mesh.MoveVertice(2, pos + standVec * 22f);
-                mesh.MoveVertice(3, pos - parallelVec * 150);
+                mesh.MoveVertice(3, pos - perpendicularVec * 150);
 
 
-                mesh.MoveVertice(4, pos + parallelVec * 150);
+                mesh.MoveVertice(4, pos + perpendicularVec * 150);
                 mesh.MoveVertice(5, pos - standVec * 20);
                 mesh.MoveVertice(6, pos - standVec * 22);
-                mesh.MoveVertice(7, pos - parallelVec * 150);
+                mesh.MoveVertice(7, pos - perpendicularVec * 150);
             }
 
 
@@ -292,10 +290,10 @@ namespace 扔矛瞬移
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
 
             Vector2 standVec = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 parallelVec = Custom.PerpendicularVector(standVec).normalized;
+            Vector2 perpendicularVec = Custom.PerpendicularVector(standVec).normalized;
 
             standVec *= 2;
-            parallelVec *= 0.2f;
+            perpendicularVec *= 0.2f;
 
             for (int i = 0; i < 4; i++)
             {
@@ -309,15 +307,15 @@ namespace 扔矛瞬移
 
                 mesh.SetElementByName("pixel");
                 // Side points are ±10 units across (0.2 × 50), offset along the line by 2 × x.
-                mesh.MoveVertice(0, pos + standVec * x + parallelVec * 50);
+                mesh.MoveVertice(0, pos + standVec * x + perpendicularVec * 50);
                 mesh.MoveVertice(1, pos + standVec * 20f);
                 mesh.MoveVertice(2, pos + standVec * 22f);
-                mesh.MoveVertice(3, pos + standVec * x - parallelVec * 50);
+                mesh.MoveVertice(3, pos + standVec * x - perpendicularVec * 50);
 
-                mesh.MoveVertice(4, pos - standVec * x + parallelVec * 50);
+                mesh.MoveVertice(4, pos - standVec * x + perpendicularVec * 50);
                 mesh.MoveVertice(5, pos - standVec * 20);
                 mesh.MoveVertice(6, pos - standVec * 22);
-                mesh.MoveVertice(7, pos - standVec * x - parallelVec * 50);
+                mesh.MoveVertice(7, pos - standVec * x - perpendicularVec * 50);
 
 
                 FAtlasElement element = mesh.element;
@@ -407,10 +405,8 @@ namespace 扔矛瞬移
             base.DrawSprites(sLeaser, rCam, timeStacker, camPos);
 
             Vector2 standVec = Custom.DirVec(startPos, endPos).normalized;
-            Vector2 parallelVec = Custom.PerpendicularVector(standVec).normalized;
+            Vector2 perpendicularVec = Custom.PerpendicularVector(standVec).normalized;
 
-            standVec *= 1;
-            parallelVec *= 1f;
 
             for (int i = 0; i < 2; i++)
             {
@@ -424,10 +420,10 @@ namespace 扔矛瞬移
 
 
                 mesh.SetElementByName("pixel");
-                mesh.MoveVertice(0, pos + standVec * x + parallelVec * 10 + standVec * 35);
+                mesh.MoveVertice(0, pos + standVec * x + perpendicularVec * 10 + standVec * 35);
                 mesh.MoveVertice(1, pos + standVec * 40f);
                 mesh.MoveVertice(2, pos + standVec * 35f);
-                mesh.MoveVertice(3, pos + standVec * x - parallelVec * 10 + standVec * 35);
+                mesh.MoveVertice(3, pos + standVec * x - perpendicularVec * 10 + standVec * 35);
             }
 
 
