@@ -1,4 +1,3 @@
-using Menu.Remix;
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -67,18 +66,17 @@ namespace 发光胸毛猫.胸毛
             if (!瞬移角色库.TryGetValue(self.player, out var data)) return;
 
             // Skips calls made before the chest sprite has been appended.
-            var hasEyesSprite = data.胸毛下标 > 0
+            var hasChestSprite = data.胸毛下标 > 0
                 && sLeaser.sprites.Length > data.胸毛下标;
 
-            if (!hasEyesSprite) return;
+            if (!hasChestSprite) return;
 
-            var x = sLeaser.sprites[data.胸毛下标];
-            var daytimeBlinkLayer = rCam.ReturnFContainer("Midground");
-            daytimeBlinkLayer.AddChild(sLeaser.sprites[data.胸毛下标]);
+            var chestSprite = sLeaser.sprites[data.胸毛下标];
+            rCam.ReturnFContainer("Midground").AddChild(chestSprite);
             // Needs at least ten sprites. Both moves apply in order, so the final place is
             // directly behind sprite 9.
-            x.MoveInFrontOfOtherNode(sLeaser.sprites[3]);
-            x.MoveBehindOtherNode(sLeaser.sprites[9]);
+            chestSprite.MoveInFrontOfOtherNode(sLeaser.sprites[3]);
+            chestSprite.MoveBehindOtherNode(sLeaser.sprites[9]);
         }
 
         private static void 绘制贴图(On.PlayerGraphics.orig_DrawSprites orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
@@ -86,14 +84,9 @@ namespace 发光胸毛猫.胸毛
             orig.Invoke(self, sLeaser, rCam, timeStacker, camPos);
             
             if (!瞬移角色库.TryGetValue(self.player, out var data)) return;
-            var tripSprite = sLeaser.sprites[data.胸毛下标];
-
             // Must come after orig, which has already placed sprite 3 in screen space; the whole
             // shape is anchored there.
             var pos = sLeaser.sprites[3].GetPosition();
-
-            var color = data.胸毛颜色;
-
 
             var rotation = self.player.mainBodyChunk.Rotation;
          
@@ -124,7 +117,7 @@ namespace 发光胸毛猫.胸毛
             mesh.MoveVertice(13, pos - rotation2 * 30 - rotation * 30);
             mesh.MoveVertice(14, pos + rotation2 * 30 - rotation * 30);
 
-            sLeaser.sprites[data.胸毛下标].color = color;
+            sLeaser.sprites[data.胸毛下标].color = data.胸毛颜色;
         }
     }
 }
