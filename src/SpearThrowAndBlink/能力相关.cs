@@ -1,8 +1,6 @@
 using static MoreSlugcats.LightningMachine;
 using MonoMod.Cil;
-using On;
 using RWCustom;
-using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -105,8 +103,7 @@ namespace SpearThrowAndBlink
                         }
                     }
 
-                    bool r = orig.Invoke(self, obj);
-                    return r;
+                    return orig.Invoke(self, obj);
                 }
 
 
@@ -118,13 +115,13 @@ namespace SpearThrowAndBlink
                 /// </summary>
                 static bool Player_GraspsCanBeCrafted(On.Player.orig_GraspsCanBeCrafted orig, Player self)
                 {
-                    bool i = orig.Invoke(self);
+                    bool result = orig.Invoke(self);
 
                     if (self.CraftingResults() != null && 扔矛瞬移.Plugin.瞬移.TryGet(self, out bool r) && r)
                     {
                         return true;
                     }
-                    return i;
+                    return result;
                 }
 
                 /// <summary>
@@ -192,7 +189,7 @@ namespace SpearThrowAndBlink
                 /// </summary>
                 static AbstractPhysicalObject.AbstractObjectType Player_CraftingResults(On.Player.orig_CraftingResults orig, Player self)
                 {
-                    AbstractPhysicalObject.AbstractObjectType i = orig.Invoke(self);
+                    AbstractPhysicalObject.AbstractObjectType result = orig.Invoke(self);
 
                     if (扔矛瞬移.Plugin.瞬移.TryGet(self, out bool r) && r)
                     {
@@ -201,7 +198,7 @@ namespace SpearThrowAndBlink
                         {
                             if (graspArray[grasp] is Creature.Grasp && graspArray[grasp].grabbed is IPlayerEdible && (graspArray[grasp].grabbed as IPlayerEdible).Edible)
                             {
-                                return i;
+                                return result;
                             }
                         }
                         if (graspArray[0] is Creature.Grasp && graspArray[0].grabbed is Spear)
@@ -213,7 +210,7 @@ namespace SpearThrowAndBlink
                             return AbstractPhysicalObject.AbstractObjectType.Spear;
                         }
                     }
-                    return i;
+                    return result;
                 }
 
 
@@ -262,11 +259,11 @@ namespace SpearThrowAndBlink
                         if (UnityEngine.Random.value > 0.8)
                         {
                             Color color = self.SuspendedSpearData().color;
-                            float lifeTime = 200;
+                            float distance = 200;
 
                             Vector2 collStartPos = self.firstChunk.pos;
-                            Vector2 targetPos = self.firstChunk.pos + Custom.RNV() * lifeTime;
-                            Vector2 droPoes = Custom.DegToVec(Custom.AimFromOneVectorToAnother(self.firstChunk.pos, targetPos));
+                            Vector2 targetPos = self.firstChunk.pos + Custom.RNV() * distance;
+                            Vector2 direction = Custom.DegToVec(Custom.AimFromOneVectorToAnother(self.firstChunk.pos, targetPos));
                             IntVector2? collisionPoint = SharedPhysics.RayTraceTilesForTerrainReturnFirstSolid(self.room, collStartPos, targetPos);
 
 
@@ -275,11 +272,10 @@ namespace SpearThrowAndBlink
 
                                 // The end point is pulled back 7 units from the hit tile's centre,
                                 // toward the spear.
-                                targetPos = self.room.MiddleOfTile(collisionPoint.Value) - droPoes * 7f;
+                                targetPos = self.room.MiddleOfTile(collisionPoint.Value) - direction * 7f;
 
-                                Vector2 vector2 = targetPos;
                                 特效.再版闪电 lightning;
-                                self.room.AddObject(lightning = new 特效.再版闪电(vector2, collStartPos, 0, Mathf.Lerp(0.5f, 0.1f, UnityEngine.Random.value)));
+                                self.room.AddObject(lightning = new 特效.再版闪电(targetPos, collStartPos, 0, Mathf.Lerp(0.5f, 0.1f, UnityEngine.Random.value)));
                                 lightning.intensity = 1f;
                                 lightning.lifeTime = 20f;
 
@@ -289,10 +285,10 @@ namespace SpearThrowAndBlink
                                 lightning.lightningType = h;
 
 
-                                self.room.AddObject(new Impact(vector2, 0.04f, color));
+                                self.room.AddObject(new Impact(targetPos, 0.04f, color));
 
                                 if (UnityEngine.Random.value > 0.9)
-                                    self.room.PlaySound(SoundID.Zapper_Zap, vector2, 0.5f, 1.4f - UnityEngine.Random.value * 0.4f);
+                                    self.room.PlaySound(SoundID.Zapper_Zap, targetPos, 0.5f, 1.4f - UnityEngine.Random.value * 0.4f);
                             }
                         }
 
