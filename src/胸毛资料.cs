@@ -1,4 +1,3 @@
-using RWCustom;
 using UnityEngine;
 
 

@@ -1,8 +1,5 @@
-using Menu.Remix.MixedUI;
 using RWCustom;
-using System.Security.Permissions;
 using UnityEngine;
-using 发光胸毛猫.code;
 using 扔矛瞬移;
 namespace 扔矛瞬移
 {
@@ -94,8 +91,8 @@ namespace 扔矛瞬移
             
             // input[1] is the previous frame, so this is true only on the frame jump goes down,
             // and holding jump fires once.
-            bool GetSpearDown = self.input[0].jmp && !self.input[1].jmp;
-            if (!GetSpearDown) return false;
+            bool jumpPressed = self.input[0].jmp && !self.input[1].jmp;
+            if (!jumpPressed) return false;
             for (int i = 0; i < self.grasps.Length; i++)
             {//猫手上没有在拿着矛
                 if (self.grasps[i] != null && self.grasps[i].grabbed == spear)
@@ -154,14 +151,12 @@ namespace 扔矛瞬移
 
             if (Plugin.飞雷神.TryGetValue(self, out WarpSpearUser user))
             {
-             
-                Color bile = self.room.game.cameras[0].currentPalette.blackColor;
 
                 // Only the latest thrown spear is tracked; the previous one is set back to the
                 // palette black.
                 if (user.spear != null)
                 {
-                    user.spear.color = bile;
+                    user.spear.color = self.room.game.cameras[0].currentPalette.blackColor;
                 }
                 user.spear = spear;
 

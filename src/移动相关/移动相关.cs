@@ -1,6 +1,5 @@
 using SlugBase.DataTypes;
 using System;
-using UnityEngine;
 
 namespace 移动相关
 {
