@@ -1,5 +1,4 @@
 using BepInEx;
-using On;
 using UnityEngine;
 using RWCustom;
 using System;
@@ -15,7 +14,7 @@ namespace 扔矛瞬移
     /// <summary>
     /// The plugin GUID matches MOD_ID.
     /// </summary>
-    [BepInPlugin("td", "扔矛死", "0.1.0")]
+    [BepInPlugin(MOD_ID, "扔矛死", "0.1.0")]
     public class Plugin : BaseUnityPlugin
     {
         public const string MOD_ID = "td";

@@ -1,6 +1,5 @@
 using RWCustom;
 using UnityEngine;
-using 扔矛瞬移;
 namespace 扔矛瞬移
 {
     static partial class 瞬移技能相关
